@@ -1,0 +1,20 @@
+/// <summary>
+/// the zombie's moods, which pick its animation and sound
+/// </summary>
+public enum CharacterState
+{
+    Idle,
+    IdleEating,
+    IdleBreak,
+    Walk1,
+    Walk2,
+    Attack1,
+    Attack2,
+    Hit,
+    FallDown,
+    Die,
+    Dead,
+    Getup1,
+    Getup2,
+    Climb
+}
