@@ -50,7 +50,7 @@ public class XP : MonoBehaviour
     {
         Time.timeScale = 1;
 
-        // Reads the saved total so pickups add onto it; it is only printed, never saved back here.
+        // Reads the saved total so pickups add onto it; pickup saves it back for the shop.
         playerCash = PlayerPrefs.GetInt(WeaponSelectionController.PLAYER_CASH);
 
         cashEarned = 0;
@@ -174,6 +174,7 @@ public class XP : MonoBehaviour
 
             playerCash += pickupParam.amount;
             cashEarned += pickupParam.amount;
+            PlayerPrefs.SetInt(WeaponSelectionController.PLAYER_CASH, playerCash);
             print("player cash: " + playerCash + " : " + cashEarned);
         }
     }
