@@ -120,8 +120,8 @@ public class ZombieLean : MonoBehaviour {
 	}
 	void Update () 
 	{
-		// Once the player has no health, only detection and the switch to FallDown run. The method
-		// returns before the flag reset and the animation update.
+		// Once the player has no health, only detection, the switch to FallDown and the animation
+		// update run. The method returns before the flag reset.
 		if(playerHealth.CurrentHealth <= 0){
 			if(_characterState == CharacterState.IdleEating){
 			} else {
@@ -130,6 +130,7 @@ public class ZombieLean : MonoBehaviour {
 					_characterState = CharacterState.FallDown;	
 				}
 			}
+			updateAnimationsSounds();
 			return;
 		}
 
