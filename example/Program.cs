@@ -231,8 +231,8 @@ public class Game
         xp.cashText = ui<Text>("cashText");
         player.SetActive(true);
 
-        // The first within smelling range, the second within sight, the others far off.
-        float[] places = { 0, 6, 0, 12, 0, 40, 40, 0, -40, 0, 0, -40, 40, 40, -40, -40 };
+        // The first within smelling range, the second within sight, eight more far off.
+        float[] places = { 0, 6, 0, 12, 0, 40, 40, 0, -40, 0, 0, -40, 40, 40, -40, -40, -40, 40, 40, -40 };
         zombies = Enumerable.Range(0, places.Length / 2).Select(i => zombie("zombie" + (i + 1), places[2 * i], places[2 * i + 1])).ToArray();
 
         activateZombies = new GameObject("ActivateZombies").AddComponent<ActivateZombies>();
