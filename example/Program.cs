@@ -148,12 +148,12 @@ public class Game
         if (Application.loadedLevel == 1)
         {
             Text[] specs = { shop.gunNameText, shop.damageText, shop.accuracyText, shop.fireRateText, shop.rangeText, shop.costText };
-            return string.Format(CultureInfo.InvariantCulture, "shop | cash {0} | {1} | button {2} | prev {3}, next {4} | camera x {5:F1} | loading {6}",
+            return string.Format(CultureInfo.InvariantCulture, "shop (scene 1) | cash {0} | {1} | button {2} | prev {3}, next {4} | camera x {5:F1} | loading {6}",
                 shop.playerCashText.text, string.Join(" ", specs.Select(t => t.text)), shop.equipButtonImg.sprite?.name,
                 shown(prevButton.gameObject), shown(nextButton.gameObject), mainCamera.transform.position.x, shown(shop.loadingGO));
         }
         string spawned = string.Join(", ", Engine.objects.Except(built).GroupBy(o => o.name).Select(g => g.Key + " x" + g.Count()));
-        return string.Format(CultureInfo.InvariantCulture, "level | health {0:F3} | XP {1} | {2} | cash {3} | kills {4} | spawned: {5}",
+        return string.Format(CultureInfo.InvariantCulture, "level (scene 0) | health {0:F3} | XP {1} | {2} | cash {3} | kills {4} | spawned: {5}",
             playerHealth.CurrentHealth, xp.xpTextGO.GetComponent<Text>().text, xp.multiplierImage.sprite?.name, xp.cashText.text, XP.zombiesKilled, spawned)
             + string.Concat(zombies.Select((z, i) => string.Format(CultureInfo.InvariantCulture, "\n  zombie {0} at {1} health {2} {3}{4}",
                 i + 1, z.transform.position, z.health, z.transform.FindChild("zombie").GetComponent<Animation>().playing, z ? "" : " (gone)")));

@@ -171,6 +171,6 @@ public class LevelTests
         level();
         Assert.Contains("| cash 50 |", run("wait 1", "pickup 50", "wait 1"));
         Assert.Equal(550, PlayerPrefs.GetInt(WeaponSelectionController.PLAYER_CASH));
-        Assert.StartsWith("shop | cash 550 |", run("shop"));
+        Assert.StartsWith("shop (scene 1) | cash 550 |", run("shop"));
     }
 }

@@ -52,7 +52,7 @@ public class ShopTests
         Assert.Equal("unlocked", PlayerPrefs.GetString("weapon1"));
         Assert.Equal(1, PlayerPrefs.GetInt("equipedWeapon"));
         Assert.All(Enumerable.Range(2, 7), i => Assert.Equal("locked", PlayerPrefs.GetString("weapon" + i)));
-        Assert.Equal("shop | cash 500 | Colt M1892 20% 60% 20% 40% 0$ | button equipped | prev hidden, next shown | camera x 0.0 | loading hidden", Game.status());
+        Assert.Equal("shop (scene 1) | cash 500 | Colt M1892 20% 60% 20% 40% 0$ | button equipped | prev hidden, next shown | camera x 0.0 | loading hidden", Game.status());
         Assert.Contains("ads: banner asked for", output);
         Assert.Contains("ads: interstitial asked for", output);
         Assert.True(AudioListener.pause);
@@ -77,7 +77,7 @@ public class ShopTests
     {
         open(0);
 
-        Assert.Equal("shop | cash 0 | Beretta M9 30% 50% 35% 60% 50$ | button buy | prev shown, next shown | camera x 0.0 | loading hidden", run("next"));
+        Assert.Equal("shop (scene 1) | cash 0 | Beretta M9 30% 50% 35% 60% 50$ | button buy | prev shown, next shown | camera x 0.0 | loading hidden", run("next"));
         Assert.Contains("camera x 40.0", run("next", "wait 60"));
         Assert.False(Game.nextButton.interactable);
         Assert.Contains("camera x 80.0", run("wait 65"));
@@ -87,7 +87,7 @@ public class ShopTests
         {
             run("next", "wait 125");
         }
-        Assert.Equal("shop | cash 0 | UMP-45 85% 70% 85% 95% 1000$ | button buy | prev shown, next hidden | camera x 560.0 | loading hidden", Game.status());
+        Assert.Equal("shop (scene 1) | cash 0 | UMP-45 85% 70% 85% 95% 1000$ | button buy | prev shown, next hidden | camera x 560.0 | loading hidden", Game.status());
         Assert.Contains("Skorpion VZ.61 70% 75% 95% 85% 800$ | button buy | prev shown, next shown | camera x 560.0", run("prev"));
     }
 
@@ -130,7 +130,7 @@ public class ShopTests
         Assert.EndsWith("loading shown", run("play"));
         Assert.False(Game.playButton.interactable);
         Assert.Equal(1, Application.loadedLevel);
-        Assert.StartsWith("level |", run("wait 1"));
+        Assert.StartsWith("level (scene 0) |", run("wait 1"));
         Assert.Equal(0, Application.loadedLevel);
         Assert.Equal(360 - 1.8f, skull.transform.rotation.eulerAngles.z, 0.01f);
     }
@@ -140,7 +140,7 @@ public class ShopTests
     {
         open(0);
 
-        Assert.StartsWith("level |", run("back"));
+        Assert.StartsWith("level (scene 0) |", run("back"));
         Assert.Equal(0, Application.loadedLevel);
     }
 }
