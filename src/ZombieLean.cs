@@ -121,7 +121,7 @@ public class ZombieLean : MonoBehaviour {
 	void Update () 
 	{
 		// Once the player has no health, only detection, the switch to FallDown and the animation
-		// update run. The method returns before the flag reset.
+		// update run.
 		if(playerHealth.CurrentHealth <= 0){
 			if(_characterState == CharacterState.IdleEating){
 			} else {
@@ -166,9 +166,13 @@ public class ZombieLean : MonoBehaviour {
 			if (this._characterState != CharacterState.Dead)
 				this._characterState = CharacterState.Die;
 		}
-		//Reset the gunshot flag every frame
-		vp_FPWeaponHandler.isFiring = false;
 		updateAnimationsSounds();
+	}
+
+	void LateUpdate ()
+	{
+		//Reset the gunshot flag every frame, once every zombie has had the chance to hear it
+		vp_FPWeaponHandler.isFiring = false;
 	}
 
 	void zombieWandering(){

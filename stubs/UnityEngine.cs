@@ -222,8 +222,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame: Start once, then Update, on each behaviour of each active object; then the
-        /// coroutines, the delayed Destroy calls, and a scene load that was asked for.
+        /// One frame: Start once, then Update, then LateUpdate, on each behaviour of each active
+        /// object; then the coroutines, the delayed Destroy calls, and a scene load that was asked for.
         /// </summary>
         public static void step(float seconds)
         {
@@ -233,11 +233,14 @@ namespace UnityEngine
             {
                 behaviour.start();
             }
-            foreach (MonoBehaviour behaviour in behaviours())
+            foreach (string method in new[] { "Update", "LateUpdate" })
             {
-                if (behaviour)
+                foreach (MonoBehaviour behaviour in behaviours())
                 {
-                    behaviour.call("Update", null);
+                    if (behaviour)
+                    {
+                        behaviour.call(method, null);
+                    }
                 }
             }
             foreach (Routine routine in routines.ToArray())

@@ -50,8 +50,11 @@ public class LevelTests
         level();
         zombie(1).smellingPower = 0;
         zombie(1).transform.position = new Vector3(0, 0, 4);
+        zombie(2).smellingPower = 0;
+        zombie(2).transform.position = new Vector3(0, 0, -4);
         run("fire 100 100", "wait 300");
         Assert.Equal("attack1", animation(1));
+        Assert.Equal("attack1", animation(2));
 
         level();
         run("fire 0 12", "wait 400");
