@@ -483,7 +483,7 @@ public class ZombieLean : MonoBehaviour {
 	//Move towards to player when player is in close proximity
 	void moveTowardsPlayer() 
 	{
-		if(transform.rotation.eulerAngles.y - targetRotation.eulerAngles.y < 5.0f)
+		if(Math.Abs(Mathf.DeltaAngle(transform.rotation.eulerAngles.y, targetRotation.eulerAngles.y)) < 5.0f)
 		{
 			if(nearByBulletHit)
 			{

@@ -409,7 +409,7 @@ namespace UnityEngine
         {
             Vector3 from = a.eulerAngles, to = b.eulerAngles;
             t = Math.Clamp(t, 0f, 1f);
-            return Euler(from.x + turn(from.x, to.x) * t, from.y + turn(from.y, to.y) * t, from.z + turn(from.z, to.z) * t);
+            return Euler(from.x + Mathf.DeltaAngle(from.x, to.x) * t, from.y + Mathf.DeltaAngle(from.y, to.y) * t, from.z + Mathf.DeltaAngle(from.z, to.z) * t);
         }
 
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
@@ -417,15 +417,19 @@ namespace UnityEngine
             return Lerp(a, b, t);
         }
 
-        static float wrap(float angle)
+        internal static float wrap(float angle)
         {
             angle %= 360;
             return angle < 0 ? angle + 360 : angle;
         }
+    }
 
-        static float turn(float from, float to)
+    public static class Mathf
+    {
+        /// <summary>The short way round from one angle to another, in degrees.</summary>
+        public static float DeltaAngle(float current, float target)
         {
-            float angle = wrap(to - from);
+            float angle = Quaternion.wrap(target - current);
             return angle > 180 ? angle - 360 : angle;
         }
     }
