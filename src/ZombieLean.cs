@@ -246,19 +246,18 @@ public class ZombieLean : MonoBehaviour {
 		health -= damage;
 		hitReward = 25;
 		GameObject zombieDeath = Instantiate(Resources.Load("Blood_Explosion")) as GameObject;
-		// Each burst is placed at half the controller height as its world Y, not offset from the
-		// zombie's own Y.
-		zombieDeath.transform.position = new Vector3(this.transform.position.x, this.characterController.height/2, this.transform.position.z);
+		// Each burst is placed half the controller height above the zombie's own Y.
+		zombieDeath.transform.position = new Vector3(this.transform.position.x, this.transform.position.y + this.characterController.height/2, this.transform.position.z);
 		GameObject zombieDeath2 = Instantiate(Resources.Load("Blood_Explosion")) as GameObject;
-		zombieDeath2.transform.position = new Vector3(this.transform.position.x, this.characterController.height/2, this.transform.position.z);
+		zombieDeath2.transform.position = new Vector3(this.transform.position.x, this.transform.position.y + this.characterController.height/2, this.transform.position.z);
 		GameObject zombieDeath3 = Instantiate(Resources.Load("Blood_Explosion")) as GameObject;
-		zombieDeath3.transform.position = new Vector3(this.transform.position.x, this.characterController.height/2, this.transform.position.z);
+		zombieDeath3.transform.position = new Vector3(this.transform.position.x, this.transform.position.y + this.characterController.height/2, this.transform.position.z);
 		GameObject zombieDeath4 = Instantiate(Resources.Load("Blood_Explosion")) as GameObject;
-		zombieDeath4.transform.position = new Vector3(this.transform.position.x, this.characterController.height/2, this.transform.position.z);
+		zombieDeath4.transform.position = new Vector3(this.transform.position.x, this.transform.position.y + this.characterController.height/2, this.transform.position.z);
 		GameObject zombieDeath5 = Instantiate(Resources.Load("Blood_Explosion")) as GameObject;
-		zombieDeath5.transform.position = new Vector3(this.transform.position.x, this.characterController.height/2, this.transform.position.z);
+		zombieDeath5.transform.position = new Vector3(this.transform.position.x, this.transform.position.y + this.characterController.height/2, this.transform.position.z);
 		GameObject zombieDeath6 = Instantiate(Resources.Load("Blood_Explosion")) as GameObject;
-		zombieDeath6.transform.position = new Vector3(this.transform.position.x, this.characterController.height/2, this.transform.position.z);
+		zombieDeath6.transform.position = new Vector3(this.transform.position.x, this.transform.position.y + this.characterController.height/2, this.transform.position.z);
 	}
 	
 	
