@@ -203,8 +203,10 @@ public class ZombieLean : MonoBehaviour {
 		}
 		if(!isGrounded){
 			// While airborne, fall speed drops by 90 times GravityMult per second and feeds into
-			// the move's Y.
+			// the move's Y. On the ground it is back to 0.
 			fallvelocity -= 90 * GravityMult * Time.deltaTime;
+		} else {
+			fallvelocity = 0;
 		}
 
 	}
