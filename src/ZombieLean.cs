@@ -94,7 +94,7 @@ public class ZombieLean : MonoBehaviour {
 		//Get Player object
 		targetPlayer = GameObject.FindGameObjectWithTag("Player").transform;
 		// The health handler is read from the root of the object tagged Player.
-		playerHealth =  ((GameObject)targetPlayer.root.gameObject).GetComponent<vp_FPPlayerDamageHandler>();
+		playerHealth = targetPlayer.root.gameObject.GetComponent<vp_FPPlayerDamageHandler>();
 			
 		//Set Idle to default state
 		_characterState = CharacterState.Idle;
@@ -382,8 +382,8 @@ public class ZombieLean : MonoBehaviour {
 		}
 	}
 	void zombieDied(){
-		 ((Transform)targetPlayer).GetComponent<XP>().addXP((int)hitReward);
-		 ((Transform)targetPlayer).GetComponent<XP>().zombieKilled();
+		 targetPlayer.GetComponent<XP>().addXP((int)hitReward);
+		 targetPlayer.GetComponent<XP>().zombieKilled();
 	}
 	
 	void lookForPlayer()
@@ -523,9 +523,9 @@ public class ZombieLean : MonoBehaviour {
 	
 	void attackPlayer()
 	{
-		if((playerHealth.CurrentHealth) > 0){
+		if(playerHealth.CurrentHealth > 0){
 			print("Attack player");
-			((Transform)targetPlayer).SendMessage("Damage", 0.0005f, SendMessageOptions.DontRequireReceiver);
+			targetPlayer.SendMessage("Damage", 0.0005f, SendMessageOptions.DontRequireReceiver);
 			_characterState = CharacterState.Attack1;
 		}
 	}
