@@ -294,7 +294,7 @@ public class ZombieLean : MonoBehaviour {
 			else
 				audioSource.clip = zombieDiedClip2;
 			// The object lives 5 more seconds, long enough for the death animation and sound.
-			Destroy(base.gameObject, 5);
+			Destroy(gameObject, 5);
 			// The drop check reads the kill count before zombieDied reports this kill.
 			giveReward();
 			deadAnim = true;
