@@ -350,7 +350,7 @@ public class ZombieLean : MonoBehaviour {
 			int rnd = UnityEngine.Random.Range(1, 11);
 			switch(rnd){
 				case 2:	
-					GameObject health = (GameObject) Instantiate(healthPref,
+					Instantiate(healthPref,
 					                             new Vector3(transform.position.x,
 					                                         transform.position.y + 1.0f,
 					                                         transform.position.z),
@@ -358,21 +358,21 @@ public class ZombieLean : MonoBehaviour {
 					
 					break;
 				case 4:
-					GameObject grenad = (GameObject) Instantiate(grenadePref,
+					Instantiate(grenadePref,
 					                              new Vector3(transform.position.x,
 					                                          transform.position.y + 1.0f,
 					                                          transform.position.z),
 					                                          Quaternion.identity);
 					break;
 				case 6:
-					GameObject cash = (GameObject) Instantiate(cashPref,
+					Instantiate(cashPref,
 					                              new Vector3(transform.position.x,
 					                                          transform.position.y + 1.0f,
 					                                          transform.position.z),
 					                                          Quaternion.identity);
 					break;
 				case 1: case 8:
-					GameObject ammo = (GameObject) Instantiate(ammoPref,
+					Instantiate(ammoPref,
 					                              new Vector3(transform.position.x,
 					                                          transform.position.y + 1.0f,
 					                                          transform.position.z),
